@@ -90,8 +90,8 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         /// <summary>
-        /// Strings are set as text and numbers as numbers; ClosedXML would otherwise turn a
-        /// numeric-looking string into a number.
+        /// Strings are set as text and numbers as numbers; ClosedXML's Value would otherwise guess
+        /// a type for a string, making "2024-01-02" a date and "TRUE" a boolean.
         /// </summary>
         public object this[int row, int column]
         {
