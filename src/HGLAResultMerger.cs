@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.Remoting;
-using System.Runtime.Remoting.Contexts;
 using Excel = Microsoft.Office.Interop.Excel;
 
 namespace HGLAMerger

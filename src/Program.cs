@@ -1,6 +1,4 @@
 using System;
-using System.Windows.Forms;
-using Excel = Microsoft.Office.Interop.Excel;
 
 namespace HGLAMerger
 {
