@@ -56,58 +56,65 @@ namespace HGLAMerger
             var excelApp = new Excel.Application();
             Excel.Workbooks workbooks = excelApp.Workbooks;
             Excel._Workbook workbook = workbooks.Open(_resultsPlot);
-            // Alerts are turned off after opening, so save and close never wait on a dialog in
-            // this unattended console run.
-            excelApp.DisplayAlerts = false;
-
-            Excel.Sheets sheets = workbook.Sheets;
-            // Sheets are looked up by their exact tab names; renaming a tab in the workbook makes
-            // this lookup fail.
-            Excel.Worksheet detailedWorksheet = sheets["1.Paste hgla detailed.csv here!"];
-            Excel.Worksheet summaryWorksheet = sheets["2. Paste hgla_summary.csv here!"];
-            // Looked up even when the optional CSV is absent, so the workbook must still have this
-            // sheet.
-            Excel.Worksheet nodeForcePosWorksheet = sheets["4. Paste hgla_nodePositions.csv"];
-
-            LogMessage("Updating detailed data...");
-            UpdateExcelWorksheetWithCSVData(detailedWorksheet, _resultsDetailed);
-            LogMessage("Updating summary data....");
-            UpdateExcelWorksheetWithCSVData(summaryWorksheet, _resultsSummary);
-
-            if (File.Exists(_resultsNodeForcePos))
+            try
             {
-                LogMessage("Updating node force position data....");
-                UpdateExcelWorksheetWithCSVData(nodeForcePosWorksheet, _resultsNodeForcePos);
+                // Alerts are turned off after opening, so save and close never wait on a dialog in
+                // this unattended console run.
+                excelApp.DisplayAlerts = false;
+
+                Excel.Sheets sheets = workbook.Sheets;
+                // Sheets are looked up by their exact tab names; renaming a tab in the workbook makes
+                // this lookup fail.
+                Excel.Worksheet detailedWorksheet = sheets["1.Paste hgla detailed.csv here!"];
+                Excel.Worksheet summaryWorksheet = sheets["2. Paste hgla_summary.csv here!"];
+                // Looked up even when the optional CSV is absent, so the workbook must still have this
+                // sheet.
+                Excel.Worksheet nodeForcePosWorksheet = sheets["4. Paste hgla_nodePositions.csv"];
+
+                LogMessage("Updating detailed data...");
+                UpdateExcelWorksheetWithCSVData(detailedWorksheet, _resultsDetailed);
+                LogMessage("Updating summary data....");
+                UpdateExcelWorksheetWithCSVData(summaryWorksheet, _resultsSummary);
+
+                if (File.Exists(_resultsNodeForcePos))
+                {
+                    LogMessage("Updating node force position data....");
+                    UpdateExcelWorksheetWithCSVData(nodeForcePosWorksheet, _resultsNodeForcePos);
+                }
+                else
+                {
+                    LogMessage("Node force position data (hgla_nodeForcePositions.csv) file not found");
+                }
+
+                LogMessage("Done.");
+
+                // Saved before closing, and Close is passed false so no second save or prompt happens.
+                workbook.Save();
+
+                // COM references are released from child to parent so Quit can let the Excel process
+                // exit.
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(nodeForcePosWorksheet);
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(summaryWorksheet);
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(detailedWorksheet);
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(sheets);
             }
-            else
+            finally
             {
-                LogMessage("Node force position data (hgla_nodeForcePositions.csv) file not found");
+                // Also reached when a sheet lookup or an import throws, so the workbook is closed
+                // unsaved and Excel quits instead of staying open in the background.
+                workbook.Close(false);
+
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(workbook);
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(workbooks);
+
+                // Clean up
+                excelApp.Quit();
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(excelApp);
+                // Collecting and waiting on finalizers drops any leftover runtime wrappers that still
+                // hold Excel open.
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
             }
-
-            LogMessage("Done.");
-
-            // Saved before closing, and Close is passed false so no second save or prompt happens.
-            workbook.Save();
-
-            // COM references are released from child to parent so Quit can let the Excel process
-            // exit.
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(nodeForcePosWorksheet);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(summaryWorksheet);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(detailedWorksheet);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(sheets);
-
-            workbook.Close(false);
-
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(workbook);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(workbooks);
-
-            // Clean up
-            excelApp.Quit();
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(excelApp);
-            // Collecting and waiting on finalizers drops any leftover runtime wrappers that still
-            // hold Excel open.
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
 
             LogMessage("Excel workbook saved ok. Exiting.");
         }
